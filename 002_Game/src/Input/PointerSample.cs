@@ -1,0 +1,6 @@
+namespace Game.Input
+{
+    public sealed partial class PointerSample : IPointerPointClass
+    {
+    }
+}
