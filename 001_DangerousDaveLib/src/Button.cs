@@ -88,22 +88,22 @@ namespace DangerousDaveLib
             // between calls until a release.
             Tapped = mouseOver = false;
             Vector2 pointerPosition;
-            foreach (PointerPoint PointerPoint in GameSession.PointerState)
+            foreach (PointerSample PointerPoint in GameSession.PointerState)
             {
                 pointerPosition = new Vector2(PointerPoint.Point.X, PointerPoint.Point.Y);
                 if (Bounds.Contains(pointerPosition))
                 {
-                    if (PointerPoint.State == PointerState.Pressed)
+                    if (PointerPoint.State == KeyState.Pressed)
                     {
                         Pressed = true;
                     }
-                    else if (PointerPoint.State == PointerState.Released)
+                    else if (PointerPoint.State == KeyState.Released)
                     {
                         if (Pressed) Tapped = true;
                         Pressed = false;
                         unfocused = false;
                     }
-                    else if(PointerPoint.State == PointerState.Hover)
+                    else if(PointerPoint.State == KeyState.Hover)
                     {
                         if(!unfocused)
                         {
@@ -121,10 +121,10 @@ namespace DangerousDaveLib
                     // A later pointer outside the bounds clears hover set by an earlier one, so
                     // with several pointers the result depends on their order in PointerState.
                     mouseOver = false;
-                    if(PointerPoint.State == PointerState.Pressed)
+                    if(PointerPoint.State == KeyState.Pressed)
                     {
                         unfocused = true;
-                    } else if(PointerPoint.State == PointerState.Released)
+                    } else if(PointerPoint.State == KeyState.Released)
                     {
                         unfocused = false;
                         // Releasing outside after pressing inside cancels the press without a tap,

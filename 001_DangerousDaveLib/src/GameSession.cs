@@ -84,14 +84,14 @@ namespace DangerousDaveLib
         internal static Direct2DDevice Device;
         private SwapChainPanel CorePanel;
         private CoreWindow CoreWindow;
-        internal static KeyPadManager KeyManager;
+        internal static KeyboardManager KeyManager;
         /// <summary>
         /// Refreshed at the start of every Update, so any reader during that frame sees the same
         /// input snapshot.
         /// </summary>
-        internal static KeyboardState KeyState;
-        internal static IList<PointerPoint> PointerState;
-        private PointerManager PointerManager;
+        internal static KeyboardState2 KeyState;
+        internal static IList<PointerSample> PointerState;
+        private PointerManager2 PointerManager;
         public double Width { get; set; }
         public double Height { get; set; }
 
@@ -138,10 +138,10 @@ namespace DangerousDaveLib
             Textures.Tiles = Device.Target.Create2DTexture(str + "\\Tiles.png");
             Textures.Tree = Device.Target.Create2DTexture(str + "\\Tree.png");
 
-            KeyManager = new KeyPadManager(CoreWindow);
+            KeyManager = new KeyboardManager(CoreWindow);
             KeyManager.KeyPressed += KeyManager_KeyPressed;           
 
-            PointerManager = new PointerManager(this, CoreWindow, CorePanel); 
+            PointerManager = new PointerManager2(this, CoreWindow, CorePanel); 
 
             audioDevice = new AudioDevice();
             audioDevice.Initialize();

@@ -56,7 +56,7 @@ namespace DangerousDaveLib
         Animation dieAnimation;
         Animation climbAnimation;
         // Sprite Player
-        DirectXRuntimeComponent.AnimationPlayer sprite;
+        AnimationPlayer sprite;
         // Player's Move Position
         Vector2 delta;
         // Player Direction
