@@ -215,6 +215,27 @@ namespace Tests
         }
 
         [Fact]
+        public void UpClimbsOnClimbTilesAndTheJetpackFliesOnceTakenAndSwitchedOn()
+        {
+            using (var run = new Run().Play())
+            {
+                run.Finish();
+                run.Finish();
+                run.Stand(23);
+                run.Key(Keys.Up, 1);
+                Assert.InRange(run.Player.Position.Y, 100, 200);
+                run.Finish();
+                run.Stand(4);
+                run.Key(Keys.Right, 0.4);
+                Assert.True(run.Player.HasJetpack);
+                run.Key(Keys.J);
+                run.Key(Keys.Up, 1.5);
+                Assert.True(run.Player.Gas < 400);
+                Assert.True(run.Player.Position.Y < 200);
+            }
+        }
+
+        [Fact]
         public void TheGunIsNeededToShootAndAShotEnemyScoresByLevel()
         {
             using (var run = new Run().Play())
