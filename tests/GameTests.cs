@@ -7,7 +7,6 @@ using System.IO;
 using System.Windows.Forms;
 using DangerousDaveLib;
 using DirectXRuntimeComponent;
-using Windows.Storage;
 using Xunit;
 
 namespace Tests

@@ -101,8 +101,9 @@ namespace Tests
         /// <summary>Stands the player on the floor (row 10) at a map column, in that column's scene.</summary>
         public void Stand(int column)
         {
-            Level.currentScene = Math.Max(1, (column - 5) / 15 + 1);
-            Player.Position = new Vector2((column - (Level.currentScene - 1) * 15) * 40 + 20, 400);
+            int offset = Level.TileOffset;
+            Level.currentScene = Math.Max(1, (column - 5) / offset + 1);
+            Player.Position = new Vector2((column - (Level.currentScene - 1) * offset) * Tile.Width + Tile.Width / 2, 10 * Tile.Height);
         }
 
         /// <summary>Takes the cup and steps onto the exit, then dismisses the next level's pause.</summary>
