@@ -35,7 +35,15 @@ namespace Game
                 last = now;
                 panel.Invalidate();
             };
-            panel.Paint += (s, e) => e.Graphics.DrawImage(device.Target.Bitmap, 0, 0);
+            // The back buffer is shown scaled into the largest 800:450 rectangle that fits the
+            // panel, centred with black bars, where PointerManager2 maps the pointer.
+            panel.BackColor = System.Drawing.Color.Black;
+            panel.Paint += (s, e) =>
+            {
+                float scale = Math.Min(panel.Width / 800f, panel.Height / 450f);
+                e.Graphics.DrawImage(device.Target.Bitmap, (panel.Width - 800 * scale) / 2,
+                    (panel.Height - 450 * scale) / 2, 800 * scale, 450 * scale);
+            };
             form.Load += (s, e) =>
             {
                 session.LoadContent();
