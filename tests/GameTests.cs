@@ -4,9 +4,12 @@
  */
 using System;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using DangerousDaveLib;
 using DirectXRuntimeComponent;
+using Windows.Storage;
 using Xunit;
 
 namespace Tests
@@ -126,6 +129,8 @@ namespace Tests
                 run.Click(320, 164);
                 Assert.Same(parked, run.Level);
                 Assert.Equal(where.X, run.Player.Position.X, 0);
+                run.Key(Keys.J);
+                Assert.True(run.Player.isJetOn);
             }
         }
 
@@ -218,6 +223,7 @@ namespace Tests
         {
             using (var run = new Run().Play())
             {
+                var first = run.Player;
                 run.Finish();
                 run.Finish();
                 run.Stand(23);
@@ -228,6 +234,7 @@ namespace Tests
                 run.Key(Keys.Right, 0.4);
                 Assert.True(run.Player.HasJetpack);
                 run.Key(Keys.J);
+                Assert.False(first.isJetOn);
                 run.Key(Keys.Up, 1.5);
                 Assert.True(run.Player.Gas < 400);
                 Assert.True(run.Player.Position.Y < 200);

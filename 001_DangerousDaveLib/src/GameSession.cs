@@ -275,7 +275,6 @@ namespace DangerousDaveLib
                     levelindex = Data.level.levelIndex;
                     level.Dispose();
                     level = Data.level;
-                    Data.level.Dispose();
                     Data.level = null;
                 }
             }
@@ -330,6 +329,8 @@ namespace DangerousDaveLib
                     if (level != null)
                         Data.level = level;
                     levelIndex = levelindex;
+                    // Cleared first, so LoadLevel does not dispose the level just parked.
+                    level = null;
                     LoadLevel(-1, 2);
                 }
                 else if (levelindex == -1) 

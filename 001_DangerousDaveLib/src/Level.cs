@@ -611,7 +611,15 @@ namespace DangerousDaveLib
             return new Tile(this, TileTexture.None, CollisionType.Passable, new Vector2(x, y));
         }
 
-        public void Dispose() { }
+        /// <summary>
+        /// Unhooks the player from the shared key manager, so a level left behind no longer reacts
+        /// to keys.
+        /// </summary>
+        public void Dispose()
+        {
+            if (player != null)
+                GameSession.KeyManager.KeyPressed -= player.KeyManager_KeyPressed;
+        }
 
         /// <summary>
         /// Takes a column relative to the current scene and adds the scene's offset to reach the

@@ -207,7 +207,7 @@ namespace DangerousDaveLib
             GameSession.KeyManager.KeyPressed += KeyManager_KeyPressed;
         }
 
-        private void KeyManager_KeyPressed(object sender, KeyEventArgs e)
+        internal void KeyManager_KeyPressed(object sender, KeyEventArgs e)
         {
             // Each press flips flight mode. The toggle is kept even without a jetpack or gas, so
             // flight starts as soon as both are available.
