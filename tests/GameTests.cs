@@ -106,6 +106,12 @@ namespace Tests
                 Assert.Contains("Score\tSystem.Int32\t2100", file);
                 Assert.Contains("Daves\tSystem.Int32\t3", file);
             }
+            Level.Score = 0;
+            using (var run = new Run(resume: true))
+            {
+                Assert.Equal(1, run.Index);
+                Assert.Equal(2100, Level.Score);
+            }
         }
 
         [Fact]

@@ -9,6 +9,7 @@ using System.Threading;
 using System.Windows.Forms;
 using DangerousDaveLib;
 using DirectXRuntimeComponent;
+using Windows.Storage;
 using Windows.UI.Core;
 using Windows.UI.Xaml.Controls;
 using Xunit;
@@ -42,10 +43,12 @@ namespace Tests
         public readonly Direct2DDevice Device = new Direct2DDevice(800, 450);
         public readonly GameSession Session;
 
-        public Run()
+        /// <summary>Starts the game; unless resuming, with no stored level, as on a first start.</summary>
+        public Run(bool resume = false)
         {
             Data.level = null;
             Data.resume = false;
+            if (!resume) ApplicationData.Current.LocalSettings.Values["levelIndex"] = -2;
             Form.Controls.Add(panel);
             Session = new GameSession(Device, panel, new CoreWindow(Form));
             Session.LoadContent();

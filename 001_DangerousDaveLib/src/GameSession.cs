@@ -49,7 +49,11 @@ namespace DangerousDaveLib
         internal static SolidColorBrush ChromeBrush;
 
         private AudioDevice audioDevice;
-        private bool IsResumed;
+        /// <summary>
+        /// Every start of the program follows a process that has ended, so LoadContent takes up a
+        /// stored playable level again.
+        /// </summary>
+        private bool IsResumed = true;
 
         internal static Orientation Orientation;
 
