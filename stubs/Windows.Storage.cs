@@ -83,12 +83,11 @@ namespace Windows.Storage
         }
 
         /// <summary>
-        /// Gives null when the folder has no such file.
+        /// Fails with FileNotFoundException when the folder has no such file.
         /// </summary>
         public IAsyncOperation<StorageFile> GetFileAsync(string name)
         {
-            string file = global::System.IO.Path.Combine(Path, name);
-            return new IAsyncOperation<StorageFile>(() => File.Exists(file) ? new StorageFile(file) : null);
+            return StorageFile.GetFileFromPathAsync(global::System.IO.Path.Combine(Path, name));
         }
     }
 

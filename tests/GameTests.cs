@@ -166,6 +166,35 @@ namespace Tests
                 Assert.Equal(2, run.Level.currentScene);
             }
         }
+
+        [Fact]
+        public void ScoreScreenShowsTheStoredScoresOrNoneAndEscapeReturnsToTheMenu()
+        {
+            var folder = ApplicationData.Current.LocalFolder.Path;
+            using (var run = new Run())
+            {
+                run.Level.currentScene = 6;
+                run.Frames(0.1);
+                Assert.Empty(run.Field<XDocument>("scoreDoc", run.Level).Root.Elements());
+                run.Key(Keys.Escape);
+                Assert.Equal(2, run.Level.currentScene);
+            }
+            try
+            {
+                Directory.CreateDirectory(folder);
+                File.WriteAllText(Path.Combine(folder, "Score.xml"), "<Scores><Entry Name=\"A\" Score=\"100\" /></Scores>");
+                using (var run = new Run())
+                {
+                    run.Level.currentScene = 6;
+                    run.Frames(0.1);
+                    Assert.Single(run.Field<XDocument>("scoreDoc", run.Level).Root.Elements());
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 
     public class Rules

@@ -1104,18 +1104,21 @@ namespace DangerousDaveLib
                 Font2.Draw("Score", new Vector2((800 - size.X) / 2, 20), GameSession.WhiteBrush);
 
                 // The first draw of this screen only loads Score.xml from the local app data
-                // folder, blocking on the tasks. Entries are drawn from the next frame on: one row
-                // per child of the root, at most six, 40 px apart from y = 140, with the name
-                // left-aligned and the score centered.
+                // folder, blocking on the tasks; a missing file faults the lookup and gives an
+                // empty list. Entries are drawn from the next frame on: one row per child of the
+                // root, at most six, 40 px apart from y = 140, with the name left-aligned and the
+                // score centered.
                 if (scoreDoc == null)
                 {
                     var op = ApplicationData.Current.LocalFolder.GetFileAsync("Score.xml").AsTask();
-                    op.Wait();
-                    if (op.Result != null)
+                    try { op.Wait(); }
+                    catch (AggregateException e) when (e.InnerException is FileNotFoundException) { }
+                    if (!op.IsFaulted && op.Result != null)
                     {
                         var op2 = op.Result.OpenStreamForReadAsync();
                         op2.Wait();
-                        scoreDoc = XDocument.Load(op2.Result);
+                        using (var stream = op2.Result)
+                            scoreDoc = XDocument.Load(stream);
                     }
                     else
                         scoreDoc = NewXML();
@@ -1213,11 +1216,11 @@ namespace DangerousDaveLib
         }
 
         /// <summary>
-        /// Returns a document with no root element.
+        /// Returns a document whose root element holds no scores.
         /// </summary>
         XDocument NewXML()
         {
-            var doc = new XDocument();
+            var doc = new XDocument(new XElement("Scores"));
             return doc;
         }
     }
