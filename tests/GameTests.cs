@@ -36,6 +36,17 @@ namespace Tests
             {
                 run.Form.Show();
                 run.Key(Keys.Enter);
+                // Presses arrive on the input thread while the game polls; each reaches it once.
+                int presses = 50000, seen = 0, wait = 0;
+                var input = new Thread(() => { for (int i = 0; i < presses; i++) run.Panel.Press(); });
+                input.Start();
+                do
+                {
+                    Thread.Sleep(input.IsAlive ? 0 : 20);
+                    run.Session.Update(0.02);
+                    seen += GameSession.PointerState.Count;
+                } while (input.IsAlive || (seen < presses && ++wait < 100));
+                Assert.Equal(presses, seen);
                 run.Click(320, 240);
                 Assert.Equal(3, run.Level.currentScene);
                 run.Key(Keys.Escape);

@@ -34,12 +34,14 @@ namespace Tests
             OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
             OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
         }
+
+        public void Press() => OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0));
     }
 
     sealed class Run : IDisposable
     {
         public readonly KeyForm Form = new KeyForm { ClientSize = new System.Drawing.Size(800, 450) };
-        readonly ClickPanel panel = new ClickPanel { Dock = DockStyle.Fill };
+        public readonly ClickPanel Panel = new ClickPanel { Dock = DockStyle.Fill };
         public readonly Direct2DDevice Device = new Direct2DDevice(800, 450);
         public readonly GameSession Session;
 
@@ -49,8 +51,8 @@ namespace Tests
             Data.level = null;
             Data.resume = false;
             if (!resume) ApplicationData.Current.LocalSettings.Values["levelIndex"] = -2;
-            Form.Controls.Add(panel);
-            Session = new GameSession(Device, panel, new CoreWindow(Form));
+            Form.Controls.Add(Panel);
+            Session = new GameSession(Device, Panel, new CoreWindow(Form));
             Session.LoadContent();
             Frames(0.1);
         }
@@ -87,7 +89,7 @@ namespace Tests
         /// <summary>Clicks the middle of a menu button, whose top-left corner is given.</summary>
         public void Click(int x, int y)
         {
-            panel.Click(x + 80, y + 25);
+            Panel.Click(x + 80, y + 25);
             Thread.Sleep(150);
             Frames(0.04);
         }

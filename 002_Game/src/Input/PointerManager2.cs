@@ -27,6 +27,11 @@ namespace Game.Input
         CoreWindow window;
         List<PointerSample> _points;
         /// <summary>
+        /// Guards _points, which the input thread fills while the game thread drains it, and the
+        /// start of the panel's event loop against Dispose.
+        /// </summary>
+        readonly object sync = new object();
+        /// <summary>
         /// After OnSizeChanged these hold the letterboxed content area: Width and Height are its
         /// size and X and Y its offset inside the window, not the window's own size.
         /// </summary>
@@ -52,12 +57,17 @@ namespace Game.Input
                 
                 (IAsyncAction) =>
                 {
-                    CoreInputSource = SwapPanel.CreateCoreIndependentInputSource(CoreInputDeviceTypes.Mouse | CoreInputDeviceTypes.Touch | CoreInputDeviceTypes.Pen);
-                    CoreInputSource.PointerPressed += OnPointerPressed;
-                    CoreInputSource.PointerMoved += OnPointerMoved;
-                    CoreInputSource.PointerReleased += OnPointerReleased;
-                    CoreInputSource.PointerExited += OnPointerExited;
-                    processing = true;
+                    lock (sync)
+                    {
+                        // Disposed before this work item ran: no loop is started.
+                        if (_points == null) return;
+                        CoreInputSource = SwapPanel.CreateCoreIndependentInputSource(CoreInputDeviceTypes.Mouse | CoreInputDeviceTypes.Touch | CoreInputDeviceTypes.Pen);
+                        CoreInputSource.PointerPressed += OnPointerPressed;
+                        CoreInputSource.PointerMoved += OnPointerMoved;
+                        CoreInputSource.PointerReleased += OnPointerReleased;
+                        CoreInputSource.PointerExited += OnPointerExited;
+                        processing = true;
+                    }
                     // Blocks this work item and dispatches pointer events on its thread until
                     // StopProcessEvents is called in Dispose.
                     CoreInputSource.Dispatcher.ProcessEvents(CoreProcessEventsOption.ProcessUntilQuit);
@@ -127,7 +137,7 @@ namespace Game.Input
             // 450 = 225; touches on the bars land outside 0 to 450.
             var x = (float)((args.CurrentPoint.Position.X - X) / Width * 800);
             var y = (float)((args.CurrentPoint.Position.Y - Y) / Height * 450);
-            _points.Add(new PointerSample() { Point = new Vector2(x, y), State = KeyState.Released });
+            lock (sync) _points.Add(new PointerSample() { Point = new Vector2(x, y), State = KeyState.Released });
         }
 
         void OnPointerMoved(object sender, PointerEventArgs args)
@@ -145,16 +155,17 @@ namespace Game.Input
             if (Width == 0 || Height == 0) return;
             var x = (float)((args.CurrentPoint.Position.X - X) / Width * 800);
             var y = (float)((args.CurrentPoint.Position.Y - Y) / Height * 450);
-            _points.Add(new PointerSample() { Point = new Vector2(x, y), State = KeyState.Pressed });
+            lock (sync) _points.Add(new PointerSample() { Point = new Vector2(x, y), State = KeyState.Pressed });
         }
 
         public IList<PointerSample> GetState()
         {
-            // Taking the count first leaves samples added during the copy in the queue for the
-            // next call, because RemoveRange removes only the first cnt items.
+            // Taking the count first leaves samples added after it in the queue for the next
+            // call, because RemoveRange removes only the first cnt items.
             var cnt = _points.Count;
             var out1 = new List<PointerSample>();
 
+            lock (sync)
             try
             {
                 for (int i = 0; i < cnt; i++)
@@ -175,6 +186,7 @@ namespace Game.Input
 
         public void Dispose()
         {
+            lock (sync)
             try
             {
                 if (window != null)
