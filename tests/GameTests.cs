@@ -211,6 +211,13 @@ namespace Tests
     public class Rules
     {
         [Fact]
+        public void ACircleWhoseCentreLiesInARectangleIntersectsIt()
+        {
+            Assert.True(new Circle(new Vector2(5, 5), 2).Intersects(new Rectangle(0, 0, 10, 10)));
+            Assert.False(new Circle(new Vector2(20, 5), 2).Intersects(new Rectangle(0, 0, 10, 10)));
+        }
+
+        [Fact]
         public void MapsWithAnUnknownCharacterOrRaggedLinesAreRefused()
         {
             var levels = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DangerousDaveLib", "Content", "Levels");

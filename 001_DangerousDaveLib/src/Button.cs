@@ -56,9 +56,10 @@ namespace DangerousDaveLib
                 position = value;
                 Bounds.X = (int)value.X;
                 Bounds.Y = (int)value.Y;
-                // Re-centres the text using its measured size on both axes: a 200-wide button at X
-                // 10 with 80-wide text places the text at X 70.
-                ContentPosition = new DirectXRuntimeComponent.Vector2(value.X + ((Size.X - ContentSize.X) / 2), value.Y + ((Size.Y - ContentSize.Y) / 2));
+                // Re-centres the text as the constructor does: by its measured width, so a 200-wide
+                // button at X 10 with 80-wide text places the text at X 70, and by the height of
+                // one line.
+                ContentPosition = new DirectXRuntimeComponent.Vector2(value.X + ((Size.X - ContentSize.X) / 2), value.Y + ((Size.Y - Level.Font1.Measure("1", 1, 1).Y) / 2));
             }
         }
         /// <summary>
@@ -75,8 +76,8 @@ namespace DangerousDaveLib
             this.Bounds = new DirectXRuntimeComponent.Rectangle(X, Y, Width, Height);
             this.position = new DirectXRuntimeComponent.Vector2(X, Y);
             this.Size = new DirectXRuntimeComponent.Vector2(Width, Height);
-            // The text is measured once here, so Position can re-centre it without measuring
-            // again.
+            // The text is measured once here, so Position can re-centre it horizontally without
+            // measuring it again.
             this.ContentSize = Level.Font1.Measure(Content, Width, Height);
             this.ContentPosition = new DirectXRuntimeComponent.Vector2(X + ((Width - ContentSize.X)/2), Y + ((Height - Level.Font1.Measure("1",1,1).Y) / 2)); //Center content - for y position ignored newline and used height of number one character
 

@@ -50,8 +50,9 @@ namespace DangerousDaveLib
             
             // For example, centre (10, 5) and a rectangle spanning X 0 to 4 and Y 0 to 10 give
             // closest point (4, 5) and squared distance 36. That is below 49 for radius 7, so they
-            // intersect. A distance exactly equal to the radius counts as no overlap.
-            if(differenceLength > 0 && differenceLength < (Radius * Radius))
+            // intersect. A centre inside the rectangle gives 0 and intersects; a distance exactly
+            // equal to the radius counts as no overlap.
+            if(differenceLength < (Radius * Radius))
             {
                 return true;
             } else

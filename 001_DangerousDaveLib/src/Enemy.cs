@@ -50,9 +50,10 @@ namespace DangerousDaveLib
         public Vector2 startPosition;
 
         /// <summary>
-        /// Per-instance generator used for the random firing chances in FireBullet.
+        /// Per-instance generator used for the random firing chances in FireBullet, seeded from the
+        /// level's generator so enemies built in the same clock tick do not share a sequence.
         /// </summary>
-        Random random = new Random();
+        Random random = new Random(Level.random.Next());
 
         Animation dieAnimation;
         Animation idleAnimation;
@@ -242,7 +243,7 @@ namespace DangerousDaveLib
             {
                 // A random starting phase of 0–5 desynchronises enemies of the same kind placed in
                 // one level.
-                x = new System.Random().Next(6);
+                x = random.Next(6);
 
                 idleAnimation = new Animation(Textures.Sprites, 0.10f, true,
                     SourceRectangle, 1);
@@ -258,7 +259,7 @@ namespace DangerousDaveLib
 
             if (enemytype == EnemyKind.Bone || enemytype == EnemyKind.Sun || enemytype == EnemyKind.Sun2 || enemytype == EnemyKind.Cloud1 || enemytype == EnemyKind.Cloud2)
             {
-                x = new System.Random().Next(6);
+                x = random.Next(6);
 
                 idleAnimation = new Animation(Textures.Sprites, 0.08f, true,
                     SourceRectangle);
@@ -445,9 +446,9 @@ namespace DangerousDaveLib
                 else
                     position.X = (level.currentScene - startscene) * (-800) + startPosition.X + 40 + (float)x;
 
-                // Only leftward distance is tested, 800 pixels beyond the left edge plus the
-                // shot's own width.
-                if (Position.X < -BoundingRectangle.Width - 800)
+                // A shot 800 pixels beyond either edge, past its own width on the left, is
+                // removed.
+                if (Position.X < -BoundingRectangle.Width - 800 || Position.X > 800 + 800)
                     level.removeenemies.Add(this);
 
             }
