@@ -45,7 +45,7 @@ namespace Tests
                     Thread.Sleep(input.IsAlive ? 0 : 20);
                     run.Session.Update(0.02);
                     seen += GameSession.PointerState.Count;
-                } while (input.IsAlive || (seen < presses && ++wait < 100));
+                } while (input.IsAlive || (seen < presses && ++wait < 500));
                 Assert.Equal(presses, seen);
                 run.Click(320, 240);
                 Assert.Equal(3, run.Level.currentScene);

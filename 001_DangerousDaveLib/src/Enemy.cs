@@ -4,7 +4,7 @@
  * renders the sprite into that box. Each path is computed from startPosition and a phase value x
  * that Update advances by elapsed time, so frame rate does not change speed. While the player
  * lives, an enemy inside the 0–800 horizontal range spawns Bullet-kind Enemy objects aimed at the
- * player and queues them in the level's add list. Dead enemies and shots far off the left edge are
+ * player and queues them in the level's add list. Dead enemies and shots far off either edge are
  * queued in its remove list.
  */
 using System;
