@@ -93,9 +93,9 @@ namespace DangerousDaveLib
         /// Refreshed at the start of every Update, so any reader during that frame sees the same
         /// input snapshot.
         /// </summary>
-        internal static KeyboardState2 KeyState;
+        internal static KeyboardState KeyState;
         internal static IList<PointerSample> PointerState;
-        private PointerManager2 PointerManager;
+        private PointerManager PointerManager;
         public double Width { get; set; }
         public double Height { get; set; }
 
@@ -145,7 +145,7 @@ namespace DangerousDaveLib
             KeyManager = new KeyboardManager(CoreWindow);
             KeyManager.KeyPressed += KeyManager_KeyPressed;           
 
-            PointerManager = new PointerManager2(this, CoreWindow, CorePanel); 
+            PointerManager = new PointerManager(this, CoreWindow, CorePanel); 
 
             audioDevice = new AudioDevice();
             audioDevice.Initialize();

@@ -36,7 +36,7 @@ namespace Game
                 panel.Invalidate();
             };
             // The back buffer is shown scaled into the largest 800:450 rectangle that fits the
-            // panel, centred with black bars, where PointerManager2 maps the pointer.
+            // panel, centred with black bars, where PointerManager maps the pointer.
             panel.BackColor = System.Drawing.Color.Black;
             panel.Paint += (s, e) =>
             {

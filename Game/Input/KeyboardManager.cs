@@ -2,7 +2,7 @@
  * Tracks which keys are held in a CoreWindow by adding a key on key-down and removing it on
  * key-up. KeyPressed or KeyReleased is raised only when the held set actually changes, so repeated
  * key-downs for a key already held fire nothing. When the window is deactivated the set is emptied
- * without raising releases. GetState hands out a KeyboardState2 snapshot that later key events do
+ * without raising releases. GetState hands out a KeyboardState snapshot that later key events do
  * not alter.
  */
 using System;
@@ -50,12 +50,12 @@ namespace Game.Input
             }
         }
 
-        public KeyboardState2 GetState()
+        public KeyboardState GetState()
         {
-            KeyboardState2 x = new KeyboardState2();
+            KeyboardState state = new KeyboardState();
             // ToList copies the list, so the snapshot stays fixed while downkeys keeps changing.
-            x.downkeys = downkeys.ToList();
-            return x;
+            state.downkeys = downkeys.ToList();
+            return state;
         }
 
         public bool IsKeyDown(VirtualKey Key)

@@ -1,14 +1,23 @@
 /*
- * An externally implemented keyboard query with a parameterless constructor that answers per
- * VirtualKey.
+ * Holds a copy of the keys held at snapshot time and reports whether a given key was among them.
  */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Windows.UI.Core;
 using Windows.System;
 
 namespace Game.Input
 {
-    public sealed class KeyboardState
+    public sealed class KeyboardState : IKeyboardStateClass
     {
-        public extern KeyboardState();
-        public extern bool IsKeyDown(VirtualKey Key);
+        internal List<VirtualKey> downkeys = new List<VirtualKey>();
+
+
+
+        public bool IsKeyDown(VirtualKey Key)
+        {
+            return downkeys.Contains(Key);
+        }
     }
 }
