@@ -46,13 +46,13 @@ namespace DangerousDaveLib
 
             // This is the squared distance to the closest point, and comparing it with the squared
             // radius gives the same answer as comparing the lengths themselves.
-            float differenceLength = differenceVector.Length() * differenceVector.Length();
+            float squaredDistance = differenceVector.Length() * differenceVector.Length();
             
             // For example, centre (10, 5) and a rectangle spanning X 0 to 4 and Y 0 to 10 give
             // closest point (4, 5) and squared distance 36. That is below 49 for radius 7, so they
             // intersect. A centre inside the rectangle gives 0 and intersects; a distance exactly
             // equal to the radius counts as no overlap.
-            if(differenceLength < (Radius * Radius))
+            if(squaredDistance < (Radius * Radius))
             {
                 return true;
             } else

@@ -1,7 +1,7 @@
 /*
  * Moves one enemy or one enemy shot each frame and draws it. The constructor loads the animations
  * and sizes a bounding box. Update moves the object along a path chosen by its kind, and Draw
- * renders the sprite into that box. Each path is computed from startPosition and a phase value x
+ * renders the sprite into that box. Each path is computed from startPosition and a phase value
  * that Update advances by elapsed time, so frame rate does not change speed. While the player
  * lives, an enemy inside the 0–800 horizontal range spawns Bullet-kind Enemy objects aimed at the
  * player and queues them in the level's add list. Dead enemies and shots far off either edge are
@@ -116,11 +116,11 @@ namespace DangerousDaveLib
         /// Path phase. It holds radians for the trigonometric kinds, a table index for Sun and
         /// Sun2, and distance travelled in pixels for Bullet.
         /// </summary>
-        double x;
+        double phase;
 
         /// <summary>
         /// Per-step offsets in tiles for the Sun path, read in pairs as px[i], py[i] with i =
-        /// (int)x. Only px's length bounds i, so py must be at least as long as px.
+        /// (int)phase. Only px's length bounds i, so py must be at least as long as px.
         /// </summary>
         float[] px =
         {
@@ -243,7 +243,7 @@ namespace DangerousDaveLib
             {
                 // A random starting phase of 0–5 desynchronises enemies of the same kind placed in
                 // one level.
-                x = random.Next(6);
+                phase = random.Next(6);
 
                 idleAnimation = new Animation(Textures.Sprites, 0.10f, true,
                     SourceRectangle, 1);
@@ -259,7 +259,7 @@ namespace DangerousDaveLib
 
             if (enemytype == EnemyKind.Bone || enemytype == EnemyKind.Sun || enemytype == EnemyKind.Sun2 || enemytype == EnemyKind.Cloud1 || enemytype == EnemyKind.Cloud2)
             {
-                x = random.Next(6);
+                phase = random.Next(6);
 
                 idleAnimation = new Animation(Textures.Sprites, 0.08f, true,
                     SourceRectangle);
@@ -279,8 +279,8 @@ namespace DangerousDaveLib
                     1);
 
                 int width = this.idleAnimation.FrameWidth;
-                // This local x hides the field, so a shot's field x keeps its default of 0. Its
-                // flight therefore starts exactly at the shooter's position.
+                // A shot's phase keeps its default of 0, so its flight starts exactly at the
+                // shooter's position.
                 int x = (int)Position.X;
                 int height = this.idleAnimation.FrameHeight;
                 int y = (int)Position.Y;
@@ -307,20 +307,20 @@ namespace DangerousDaveLib
             {
                 float elapsed = (float)elapsedGameTime.TotalSeconds;
 
-                x +=  3 * elapsed;
+                phase +=  3 * elapsed;
 
                 float A = 6;
 
-                position.X = (currentscene - 1) * (-(level.TileOffset * 40)) + (startPosition.X * 40) + A * 40 + (A * 40) * (float)Math.Sin(x);
+                position.X = (currentscene - 1) * (-(level.TileOffset * 40)) + (startPosition.X * 40) + A * 40 + (A * 40) * (float)Math.Sin(phase);
                 position.Y = (startPosition.Y-.1F) * 40;
 
                 // One full swing takes 2π/3 ≈ 2.1 seconds. Resetting the phase re-arms
                 // bulletFired, allowing one more random shot per swing.
-                if (x >= 2 * Math.PI)
+                if (phase >= 2 * Math.PI)
                 {
                     bulletFired = false;
 
-                    x = 0;
+                    phase = 0;
                 }
 
                 FireBullet();
@@ -333,18 +333,18 @@ namespace DangerousDaveLib
             {
                 float elapsed = (float)elapsedGameTime.TotalSeconds;
 
-                x += 3 * elapsed;
+                phase += 3 * elapsed;
 
                 float A = 2;
 
-                position.X = (currentscene - 1) * (-(level.TileOffset * 40)) + (startPosition.X * 40) + A * 40 + (A * 40) * (float)Math.Sin(x);
-                position.Y = (startPosition.Y) * 40 -  8 + 8 * (float)Math.Cos(8 * x);
+                position.X = (currentscene - 1) * (-(level.TileOffset * 40)) + (startPosition.X * 40) + A * 40 + (A * 40) * (float)Math.Sin(phase);
+                position.Y = (startPosition.Y) * 40 -  8 + 8 * (float)Math.Cos(8 * phase);
 
-                if (x >= 2 * Math.PI)
+                if (phase >= 2 * Math.PI)
                 {
                     bulletFired = false;
 
-                    x = 0;
+                    phase = 0;
                 }
 
                 FireBullet();
@@ -357,18 +357,18 @@ namespace DangerousDaveLib
             {
                 float elapsed = (float)elapsedGameTime.TotalSeconds;
 
-                x += 2 * elapsed;
+                phase += 2 * elapsed;
 
                 float A = 1.5F;
 
-                position.X = (currentscene - 1) * (-(level.TileOffset * 40)) + (startPosition.X * 40) + A * 40 + (A * 40) * (float)(Math.Sin(45 * (Math.PI / 180) + x) * Math.Sin(2 * x));
-                position.Y = (startPosition.Y) * 40 + A * 40 + (A * 40) * (float)(Math.Cos(45 * (Math.PI / 180) + x) * Math.Sin(2 * x));
+                position.X = (currentscene - 1) * (-(level.TileOffset * 40)) + (startPosition.X * 40) + A * 40 + (A * 40) * (float)(Math.Sin(45 * (Math.PI / 180) + phase) * Math.Sin(2 * phase));
+                position.Y = (startPosition.Y) * 40 + A * 40 + (A * 40) * (float)(Math.Cos(45 * (Math.PI / 180) + phase) * Math.Sin(2 * phase));
 
-                if (x >= 2 * Math.PI)
+                if (phase >= 2 * Math.PI)
                 {
                     bulletFired = false;
 
-                    x = 0;
+                    phase = 0;
                 }
 
                 FireBullet();
@@ -380,16 +380,16 @@ namespace DangerousDaveLib
             {
                 float elapsed = (float)elapsedGameTime.TotalSeconds;
 
-                x += 3 * elapsed;
+                phase += 3 * elapsed;
 
-                position.X = (currentscene - 1) * (-(level.TileOffset * 40)) + (startPosition.X * 40)+ (60) * (float)Math.Sin(x);
-                position.Y = (startPosition.Y * 40)+100 + (100) * (float)Math.Cos(x);
+                position.X = (currentscene - 1) * (-(level.TileOffset * 40)) + (startPosition.X * 40)+ (60) * (float)Math.Sin(phase);
+                position.Y = (startPosition.Y * 40)+100 + (100) * (float)Math.Cos(phase);
 
-                if (x >= 2 * Math.PI)
+                if (phase >= 2 * Math.PI)
                 {
                     bulletFired = false;
 
-                    x = 0;
+                    phase = 0;
                 }
 
                 FireBullet();
@@ -401,15 +401,15 @@ namespace DangerousDaveLib
             {
                 float elapsed = (float)elapsedGameTime.TotalSeconds;
          
-                x += 2.5 * elapsed;
+                phase += 2.5 * elapsed;
 
-                position.X = (currentscene - 1) * (-(level.TileOffset * 40)) + (startPosition.X * 40) + 200 + (200) * (float)Math.Sin(x);
+                position.X = (currentscene - 1) * (-(level.TileOffset * 40)) + (startPosition.X * 40) + 200 + (200) * (float)Math.Sin(phase);
 
-                if (x >= 2 * Math.PI)
+                if (phase >= 2 * Math.PI)
                 {
                     // Landing exactly on 0 here is what makes Bone fire, once per sweep, in the
                     // FireBullet call below.
-                    x = 0;
+                    phase = 0;
                 }
 
                 position.Y = (startPosition.Y * 40);
@@ -424,10 +424,10 @@ namespace DangerousDaveLib
             {
                 float elapsed = (float)elapsedGameTime.TotalSeconds;
 
-                x += 1.5 * elapsed;
+                phase += 1.5 * elapsed;
 
-                position.X = ((currentscene - 1) * (-800)) + (startPosition.X * 40) + 540 + (320) * (float)Math.Sin(x);
-                position.Y = (startPosition.Y * 40) - 0 - 60 * (float)Math.Cos(x * 5);
+                position.X = ((currentscene - 1) * (-800)) + (startPosition.X * 40) + 540 + (320) * (float)Math.Sin(phase);
+                position.Y = (startPosition.Y * 40) - 0 - 60 * (float)Math.Cos(phase * 5);
 
                 FireBullet();
 
@@ -439,12 +439,12 @@ namespace DangerousDaveLib
             {
                 float elapsed = (float)elapsedGameTime.TotalSeconds;
 
-                x += 300 * elapsed;
+                phase += 300 * elapsed;
 
                 if (FireDirection == Direction.Left)
-                    position.X = (level.currentScene - startscene) * (-800) + startPosition.X + 40 - (float)x;
+                    position.X = (level.currentScene - startscene) * (-800) + startPosition.X + 40 - (float)phase;
                 else
-                    position.X = (level.currentScene - startscene) * (-800) + startPosition.X + 40 + (float)x;
+                    position.X = (level.currentScene - startscene) * (-800) + startPosition.X + 40 + (float)phase;
 
                 // A shot 800 pixels beyond either edge, past its own width on the left, is
                 // removed.
@@ -459,18 +459,18 @@ namespace DangerousDaveLib
             {
                 float elapsed = (float)elapsedGameTime.TotalSeconds;
 
-                x += 60 * elapsed;
+                phase += 60 * elapsed;
 
-                // Wrapping before indexing keeps (int)x below px's length.
-                if (x >= px.GetLength(0))
+                // Wrapping before indexing keeps (int)phase below px's length.
+                if (phase >= px.GetLength(0))
                 {
-                    x = 0;
+                    phase = 0;
                 }
 
 
-                // Example: x = 10.7 reads px[10] and py[10], which are scaled by 40 into pixels.
-                position.X = ((currentscene - 1) * (-600) + startPosition.X * 40 + px[(int)x] * 40);
-                position.Y = startPosition.Y * 40 + py[(int)x] * 40 - 4;
+                // Example: phase = 10.7 reads px[10] and py[10], which are scaled by 40 into pixels.
+                position.X = ((currentscene - 1) * (-600) + startPosition.X * 40 + px[(int)phase] * 40);
+                position.Y = startPosition.Y * 40 + py[(int)phase] * 40 - 4;
 
                 FireBullet();
 
@@ -480,17 +480,17 @@ namespace DangerousDaveLib
             {
                 float elapsed = (float)elapsedGameTime.TotalSeconds;
 
-                x += 60 * elapsed;
+                phase += 60 * elapsed;
 
-                if (x >= px2.GetLength(0))
+                if (phase >= px2.GetLength(0))
                 {
-                    x = 0;
+                    phase = 0;
                     // Sun2 uses a 12-pixel extra right shift and a 40-pixel raise relative to Sun.
                     even = !even;
                 }
 
-                position.X = ((currentscene - 1) * (-600) + 12 +startPosition.X * 40 + px2[(int)x] * 40);
-                position.Y = startPosition.Y * 40 + py2[(int)x] * 40 - 40;
+                position.X = ((currentscene - 1) * (-600) + 12 +startPosition.X * 40 + px2[(int)phase] * 40);
+                position.Y = startPosition.Y * 40 + py2[(int)phase] * 40 - 40;
                 FireBullet();
             }
 
@@ -572,7 +572,7 @@ namespace DangerousDaveLib
                     // A shot fires on each update whose step index equals a listed value. The
                     // number fired therefore depends on how many updates land on each listed
                     // index.
-                    if ((int)x == 10 || (int)x == 46 || (int)x == 90 || (int)x == 110)
+                    if ((int)phase == 10 || (int)phase == 46 || (int)phase == 90 || (int)phase == 110)
                     {
                         Enemy fire = new Enemy(Level, position.Clone(), spriteSet, EnemyKind.Bullet);
                         fire.startscene = level.currentScene;
@@ -587,7 +587,7 @@ namespace DangerousDaveLib
                 {
                     // The even flag alternates between steps 60 and 100 and steps 74 and 130 on
                     // successive passes through the Sun2 table.
-                    if ((even && ((int)x==100 || (int)x==60)) || (!even && ((int)x==74 || (int)x==130)))
+                    if ((even && ((int)phase==100 || (int)phase==60)) || (!even && ((int)phase==74 || (int)phase==130)))
                     {
                         Enemy fire = new Enemy(Level, position.Clone(), spriteSet, EnemyKind.Bullet);
                         fire.startscene = level.currentScene;
@@ -599,9 +599,9 @@ namespace DangerousDaveLib
                 #endregion
 
                 #region BONE
-                // The x == 0 test matches only right after the phase reset in Update. The shot
+                // The phase == 0 test matches only right after the phase reset in Update. The shot
                 // spawns 20 pixels lower.
-                if (enemytype == EnemyKind.Bone && ((position.X > 0) && position.X < 800) && x == 0)
+                if (enemytype == EnemyKind.Bone && ((position.X > 0) && position.X < 800) && phase == 0)
                 {
                     Enemy fire = new Enemy(Level, new Vector2(position.X, position.Y + 20), spriteSet, EnemyKind.Bullet);
                     fire.startscene = level.currentScene;

@@ -323,18 +323,17 @@ namespace DangerousDaveLib
 
             if (IsAlive && BulletPosition != InvalidPosition && BulletFired)
             {
-                // x is the distance travelled since firing, at 300 per second; after 0.5 s the
-                // bullet is 150 from BulletFirePosition.X. Y stays at the spawn height, 20 above
-                // Position.Y.
-                x += (float)(300.0f * elapsedGameTime.TotalSeconds);
+                // bulletDistance grows at 300 per second from firing; after 0.5 s the bullet is 150
+                // from BulletFirePosition.X. Y stays at the spawn height, 20 above Position.Y.
+                bulletDistance += (float)(300.0f * elapsedGameTime.TotalSeconds);
 
                 if (bulletdirection == Direction.Left)
                 {
-                    BulletPosition.X = BulletFirePosition.X - x;
+                    BulletPosition.X = BulletFirePosition.X - bulletDistance;
                 }
                 else if (bulletdirection == Direction.Right)
                 {
-                    BulletPosition.X = BulletFirePosition.X + x;
+                    BulletPosition.X = BulletFirePosition.X + bulletDistance;
                 }
 
                 BulletBound.X = (int)BulletPosition.X;
@@ -348,7 +347,7 @@ namespace DangerousDaveLib
                 }
             }
         }
-        float x;
+        float bulletDistance;
 
         /// <summary>
         /// Puts the bullet back on the sentinel, moves its box to (-10, -10), clears BulletFired
@@ -360,7 +359,7 @@ namespace DangerousDaveLib
             BulletBound.X = (int)BulletPosition.X;
             BulletBound.Y = (int)BulletPosition.Y;
             BulletFired = false;
-            x = 0;
+            bulletDistance = 0;
         }
         
         #region Levels and Movement
@@ -497,16 +496,16 @@ namespace DangerousDaveLib
                     // At 60 updates a second elapsed is about 0.0167. One step then adds 216.7 ×
                     // movement to horizontal speed and 28.3 to vertical speed, since gravity is
                     // halved, before the ±250 clamp.
-                    float elappsed = (float)elapsedGameTime.TotalSeconds;
+                    float elapsed = (float)elapsedGameTime.TotalSeconds;
 
                     // Clone the current player position so that we can apply time independant physics.
                     Vector2 previousPosition = new Vector2(Position.X, Position.Y);
 
                     // Update Velocity X by our movement acceleration.
-                    velocity.X += movement * MoveAcceleration * elappsed;
+                    velocity.X += movement * MoveAcceleration * elapsed;
 
                     // Updates Y velocity via Gravity
-                    float updatedYVelocity = velocity.Y + (GravityAcceleration * elappsed)*.5f;
+                    float updatedYVelocity = velocity.Y + (GravityAcceleration * elapsed)*.5f;
 
                     // Clamp Y velocity to ensure its between -MaxFallSpeed and MaxFallSpeed.
                     velocity.Y = (updatedYVelocity > MaxFallSpeed) ? MaxFallSpeed : (updatedYVelocity < -MaxFallSpeed) ? -MaxFallSpeed : updatedYVelocity;
@@ -527,8 +526,8 @@ namespace DangerousDaveLib
 
                     // A tentative move; HandleCollisions then pushes the box back out of any tiles
                     // it entered.
-                    Position.X += velocity.X * elappsed;
-                    Position.Y += velocity.Y * elappsed;
+                    Position.X += velocity.X * elapsed;
+                    Position.Y += velocity.Y * elapsed;
                     HandleCollisions(elapsedGameTime);
 
                     // An axis that the collisions fully cancelled loses its velocity, so the

@@ -67,7 +67,7 @@ namespace DangerousDaveLib
         public const int Height = 40;
         public TileTexture texture;
         public CollisionType Collision;
-        public FrameMode tileType;
+        public FrameMode frameMode;
         Level level;
         /// <summary>
         /// Number of frames in the sheet row, starting at column offsetX; frame N is drawn from
@@ -129,7 +129,7 @@ namespace DangerousDaveLib
             // count and mode for one texture. Water1 and Water2 share the same row and settings.
             if (texture == TileTexture.Rock)
             {
-                tileType = FrameMode.Random;
+                frameMode = FrameMode.Random;
                 offsetX = 0;
                 offsetY = 0;
                 FrameCount = 6;
@@ -137,7 +137,7 @@ namespace DangerousDaveLib
 
             if (texture == TileTexture.RedWall)
             {
-                tileType = FrameMode.Random;
+                frameMode = FrameMode.Random;
                 offsetX = 0;
                 offsetY = 1;
                 FrameCount = 5;
@@ -145,7 +145,7 @@ namespace DangerousDaveLib
 
             if (texture == TileTexture.BrownWall)
             {
-                tileType = FrameMode.Random;
+                frameMode = FrameMode.Random;
                 offsetX = 0;
                 offsetY = 2;
                 FrameCount = 5;
@@ -153,14 +153,14 @@ namespace DangerousDaveLib
 
             if (texture == TileTexture.BlueWall)
             {
-                tileType = FrameMode.Random;
+                frameMode = FrameMode.Random;
                 offsetX = 0;
                 offsetY = 3;
                 FrameCount = 5;
             }
             if (texture == TileTexture.Floor)
             {
-                tileType = FrameMode.Random;
+                frameMode = FrameMode.Random;
                 offsetX = 0;
                 offsetY = 4;
                 FrameCount = 6;
@@ -168,21 +168,21 @@ namespace DangerousDaveLib
 
             if (texture == TileTexture.Ledge)
             {
-                tileType = FrameMode.Random;
+                frameMode = FrameMode.Random;
                 offsetX = 5;
                 offsetY = 1;
                 FrameCount = 1;
             }
             if (texture == TileTexture.Hole)
             {
-                tileType = FrameMode.Random;
+                frameMode = FrameMode.Random;
                 offsetX = 6;
                 offsetY = 1;
                 FrameCount = 1;
             }
             if (texture == TileTexture.LedgeV)
             {
-                tileType = FrameMode.Random;
+                frameMode = FrameMode.Random;
                 offsetX = 6;
                 offsetY = 4;
                 FrameCount = 1;
@@ -190,49 +190,49 @@ namespace DangerousDaveLib
 
             if (texture == TileTexture.Grass)
             {
-                tileType = FrameMode.Random;
+                frameMode = FrameMode.Random;
                 offsetX = 0;
                 offsetY = 6;
                 FrameCount = 2;
             }
             if (texture == TileTexture.Exit)
             {
-                tileType = FrameMode.Random;
+                frameMode = FrameMode.Random;
                 offsetX = 6;
                 offsetY = 0;
                 FrameCount = 1;
             }
             if (texture == TileTexture.Fire1)
             {
-                tileType = FrameMode.Animated;
+                frameMode = FrameMode.Animated;
                 offsetX = 0;
                 offsetY = 9;
                 FrameCount = 4;
             }
             if (texture == TileTexture.Fire2)
             {
-                tileType = FrameMode.RandomAnimated;
+                frameMode = FrameMode.RandomAnimated;
                 offsetX = 0;
                 offsetY = 7;
                 FrameCount = 7;
             }
             if (texture == TileTexture.Water1)
             {
-                tileType = FrameMode.Animated;
+                frameMode = FrameMode.Animated;
                 offsetX = 0;
                 offsetY = 8;
                 FrameCount = 7;
             }
             if (texture == TileTexture.Water2)
             {
-                tileType = FrameMode.Animated;
+                frameMode = FrameMode.Animated;
                 offsetX = 0;
                 offsetY = 8;
                 FrameCount = 7;
             }
             if (texture == TileTexture.Stars)
             {
-                tileType = FrameMode.Animated;
+                frameMode = FrameMode.Animated;
                 offsetX = 4;
                 offsetY = 9;
                 FrameCount = 3;
@@ -253,7 +253,7 @@ namespace DangerousDaveLib
 
         public void Update(TimeSpan elapsedGameTime)
         {
-            if (tileType == FrameMode.RandomAnimated)
+            if (frameMode == FrameMode.RandomAnimated)
             {
                 time += (float)elapsedGameTime.TotalSeconds;
                 // The while loop catches up on long steps: 0.25 s elapsed gives two frame changes
@@ -266,7 +266,7 @@ namespace DangerousDaveLib
                 }
             }
 
-            if (tileType == FrameMode.Animated)
+            if (frameMode == FrameMode.Animated)
             {
                 time += (float)elapsedGameTime.TotalSeconds;
                 while (time > 0.1f)

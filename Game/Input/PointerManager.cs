@@ -163,24 +163,24 @@ namespace Game.Input
             // Taking the count first leaves samples added after it in the queue for the next
             // call, because RemoveRange removes only the first cnt items.
             var cnt = _points.Count;
-            var out1 = new List<PointerSample>();
+            var samples = new List<PointerSample>();
 
             lock (sync)
             try
             {
                 for (int i = 0; i < cnt; i++)
                 {
-                    out1.Add(_points[i]);
+                    samples.Add(_points[i]);
                 }
                 if (PointerPosition != null)
-                    out1.Add(PointerPosition);
+                    samples.Add(PointerPosition);
                 _points.RemoveRange(0, cnt);
             }
             catch
             {
             }
 
-            return out1;
+            return samples;
         }
 
 
