@@ -174,7 +174,7 @@ namespace DangerousDaveLib
             animationType = AnimationType.Square;
             // Uses the whole texture as the strip; since the type is Square, a 128 by 32 texture
             // yields four 32-pixel frames.
-            sourceRectangle = new Rectangle(0, 0, (float)texture.Width, (float)texture.Height);
+            sourceRectangle = new Rectangle(0, 0, texture.Width, texture.Height);
         }
 
         /// <summary>

@@ -88,11 +88,9 @@ namespace DangerousDaveLib
             // Hover and tap are recomputed from scratch on each call, while Pressed carries over
             // between calls until a release.
             Tapped = mouseOver = false;
-            Vector2 pointerPosition;
             foreach (PointerSample PointerPoint in GameSession.PointerState)
             {
-                pointerPosition = new Vector2(PointerPoint.Point.X, PointerPoint.Point.Y);
-                if (Bounds.Contains(pointerPosition))
+                if (Bounds.Contains(PointerPoint.Point))
                 {
                     if (PointerPoint.State == KeyState.Pressed)
                     {

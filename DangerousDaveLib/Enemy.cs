@@ -496,8 +496,8 @@ namespace DangerousDaveLib
 
 
             // Truncated to whole pixels, so the box and the drawn sprite land on pixel boundaries.
-            BoundingRectangle.X = (float)(int)Position.X;
-            BoundingRectangle.Y = (float)(int)Position.Y;
+            BoundingRectangle.X = (int)Position.X;
+            BoundingRectangle.Y = (int)Position.Y;
 
 
             if (!IsAlive)
@@ -636,7 +636,7 @@ namespace DangerousDaveLib
             // Shots are drawn mirrored when heading left. Enemies are always drawn unmirrored,
             // scaled into their shrunken box.
             if (enemytype == EnemyKind.Bullet)
-                sprite.Draw(elapsedGameTime, BoundingRectangle, FireDirection == Direction.Left ? true : false);
+                sprite.Draw(elapsedGameTime, BoundingRectangle, FireDirection == Direction.Left);
             else
                 sprite.Draw(elapsedGameTime, BoundingRectangle);
         }

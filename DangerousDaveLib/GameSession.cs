@@ -220,7 +220,7 @@ namespace DangerousDaveLib
             // 3 lives. Otherwise the live values are reloaded from settings.
             if (NewGame)
             {
-                levelIndex = levelIndex = -1;
+                levelIndex = -1;
                 Level.Score = 0;
                 Level.Score_C = 0;
                 Level.Daves = 3;

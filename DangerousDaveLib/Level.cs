@@ -729,8 +729,7 @@ namespace DangerousDaveLib
                                 // currentScene and applies pending enemy changes in the same frame
                                 // as the scene change.
                                 UpdateEnemies(elapsedGameTime);
-                                float posy = player.Position.Y;
-                                player.Position = new Vector2(120, posy);
+                                player.Position = new Vector2(120, player.Position.Y);
                             }
                         }
                         else if (currentScene == scenes)
@@ -740,8 +739,7 @@ namespace DangerousDaveLib
                                 currentScene -= 1;
                                 player.StopBullet();
                                 UpdateEnemies(elapsedGameTime);
-                                float posy = player.Position.Y;
-                                player.Position = new Vector2(680, posy);
+                                player.Position = new Vector2(680, player.Position.Y);
                             }
                         }
                         else
@@ -751,16 +749,14 @@ namespace DangerousDaveLib
                                 currentScene += 1;
                                 player.StopBullet();
                                 UpdateEnemies(elapsedGameTime);
-                                float posy = player.Position.Y;
-                                player.Position = new Vector2(120, posy);
+                                player.Position = new Vector2(120, player.Position.Y);
                             }
                             else if (player.Position.X < 80)
                             {
                                 currentScene -= 1;
                                 player.StopBullet();
                                 UpdateEnemies(elapsedGameTime);
-                                float posy = player.Position.Y;
-                                player.Position = new Vector2(680, posy);
+                                player.Position = new Vector2(680, player.Position.Y);
                             }
                         }
                     }
@@ -1220,8 +1216,7 @@ namespace DangerousDaveLib
         /// </summary>
         XDocument NewXML()
         {
-            var doc = new XDocument(new XElement("Scores"));
-            return doc;
+            return new XDocument(new XElement("Scores"));
         }
     }
 }

@@ -485,9 +485,9 @@ namespace DangerousDaveLib
                     // Climbing moves 5 per call, not scaled by elapsed time, and no gravity
                     // applies, so releasing the keys holds the player in place.
                     if(isJumping)
-                    position.Y = position.Y - (float)(5);
+                    position.Y = position.Y - 5;
 
-                    position.X = position.X + (float)(movement * 5);
+                    position.X = position.X + movement * 5;
 
                     HandleCollisions(elapsedGameTime);
                 }
@@ -605,10 +605,10 @@ namespace DangerousDaveLib
             // Gives the range of tiles the box covers. X 80 to 120 gives columns 2 to 2, while 85
             // to 125 gives columns 2 to 3. Subtracting 1 after Ceiling keeps an edge lying exactly
             // on a tile boundary out of the next tile.
-            int left = (int)Math.Floor((float)currentBounds.Left / Tile.Width);
-            int right = (int)Math.Ceiling(((float)currentBounds.Right / Tile.Width)) - 1;
-            int top = (int)Math.Floor((float)currentBounds.Top / Tile.Height);
-            int bottom = (int)Math.Ceiling(((float)currentBounds.Bottom / Tile.Height)) - 1;
+            int left = (int)Math.Floor(currentBounds.Left / Tile.Width);
+            int right = (int)Math.Ceiling(currentBounds.Right / Tile.Width) - 1;
+            int top = (int)Math.Floor(currentBounds.Top / Tile.Height);
+            int bottom = (int)Math.Ceiling(currentBounds.Bottom / Tile.Height) - 1;
 
             // The bullet is tested at the tile holding the top-left corner of its box, using
             // integer division by the 40-pixel tile size. Only impassable and platform tiles stop
@@ -634,13 +634,9 @@ namespace DangerousDaveLib
                         Rectangle tileBounds = this.Level.GetBounds(x,y);
                         Vector2 depth = currentBounds.GetIntersectionDepth(tileBounds);
 
-                        Vector2 d = new Vector2(depth.X,depth.Y);
-
-                        d.Length();
-
                         // Skips contacts where either depth is zero or the overlap vector is 15 or
                         // shorter, so grazing corners and small overlaps do not push the player.
-                        if (depth.X != 0 && depth.Y != 0 && d.Length() > 15)
+                        if (depth.X != 0 && depth.Y != 0 && depth.Length() > 15)
                         {
                             float absDepthX = Math.Abs(depth.X);
                             float absDepthY = Math.Abs(depth.Y);
@@ -751,7 +747,7 @@ namespace DangerousDaveLib
         
         public void Draw(TimeSpan elapsedGameTime)
         {
-            sprite.Draw(elapsedGameTime,BoundingRectangle, direction == Direction.Right ? true : false);
+            sprite.Draw(elapsedGameTime,BoundingRectangle, direction == Direction.Right);
             if (IsAlive && BulletPosition != InvalidPosition && BulletFired)
             {
                 // The bullet image comes from the tile sheet, using source row 211 for left-moving
