@@ -311,8 +311,8 @@ namespace DangerousDaveLib
 
                 float A = 6;
 
-                position.X = (currentscene - 1) * (-(level.TileOffset * 40)) + (startPosition.X * 40) + A * 40 + (A * 40) * (float)Math.Sin(phase);
-                position.Y = (startPosition.Y-.1F) * 40;
+                position.X = (currentscene - 1) * (-(level.TileOffset * Tile.Width)) + (startPosition.X * Tile.Width) + A * Tile.Width + (A * Tile.Width) * (float)Math.Sin(phase);
+                position.Y = (startPosition.Y-.1F) * Tile.Height;
 
                 // One full swing takes 2π/3 ≈ 2.1 seconds. Resetting the phase re-arms
                 // bulletFired, allowing one more random shot per swing.
@@ -337,8 +337,8 @@ namespace DangerousDaveLib
 
                 float A = 2;
 
-                position.X = (currentscene - 1) * (-(level.TileOffset * 40)) + (startPosition.X * 40) + A * 40 + (A * 40) * (float)Math.Sin(phase);
-                position.Y = (startPosition.Y) * 40 -  8 + 8 * (float)Math.Cos(8 * phase);
+                position.X = (currentscene - 1) * (-(level.TileOffset * Tile.Width)) + (startPosition.X * Tile.Width) + A * Tile.Width + (A * Tile.Width) * (float)Math.Sin(phase);
+                position.Y = (startPosition.Y) * Tile.Height -  8 + 8 * (float)Math.Cos(8 * phase);
 
                 if (phase >= 2 * Math.PI)
                 {
@@ -361,8 +361,8 @@ namespace DangerousDaveLib
 
                 float A = 1.5F;
 
-                position.X = (currentscene - 1) * (-(level.TileOffset * 40)) + (startPosition.X * 40) + A * 40 + (A * 40) * (float)(Math.Sin(45 * (Math.PI / 180) + phase) * Math.Sin(2 * phase));
-                position.Y = (startPosition.Y) * 40 + A * 40 + (A * 40) * (float)(Math.Cos(45 * (Math.PI / 180) + phase) * Math.Sin(2 * phase));
+                position.X = (currentscene - 1) * (-(level.TileOffset * Tile.Width)) + (startPosition.X * Tile.Width) + A * Tile.Width + (A * Tile.Width) * (float)(Math.Sin(45 * (Math.PI / 180) + phase) * Math.Sin(2 * phase));
+                position.Y = (startPosition.Y) * Tile.Height + A * Tile.Height + (A * Tile.Height) * (float)(Math.Cos(45 * (Math.PI / 180) + phase) * Math.Sin(2 * phase));
 
                 if (phase >= 2 * Math.PI)
                 {
@@ -382,8 +382,8 @@ namespace DangerousDaveLib
 
                 phase += 3 * elapsed;
 
-                position.X = (currentscene - 1) * (-(level.TileOffset * 40)) + (startPosition.X * 40)+ (60) * (float)Math.Sin(phase);
-                position.Y = (startPosition.Y * 40)+100 + (100) * (float)Math.Cos(phase);
+                position.X = (currentscene - 1) * (-(level.TileOffset * Tile.Width)) + (startPosition.X * Tile.Width)+ (60) * (float)Math.Sin(phase);
+                position.Y = (startPosition.Y * Tile.Height)+100 + (100) * (float)Math.Cos(phase);
 
                 if (phase >= 2 * Math.PI)
                 {
@@ -403,7 +403,7 @@ namespace DangerousDaveLib
          
                 phase += 2.5 * elapsed;
 
-                position.X = (currentscene - 1) * (-(level.TileOffset * 40)) + (startPosition.X * 40) + 200 + (200) * (float)Math.Sin(phase);
+                position.X = (currentscene - 1) * (-(level.TileOffset * Tile.Width)) + (startPosition.X * Tile.Width) + 200 + (200) * (float)Math.Sin(phase);
 
                 if (phase >= 2 * Math.PI)
                 {
@@ -412,7 +412,7 @@ namespace DangerousDaveLib
                     phase = 0;
                 }
 
-                position.Y = (startPosition.Y * 40);
+                position.Y = (startPosition.Y * Tile.Height);
 
                 FireBullet();
 
@@ -426,8 +426,8 @@ namespace DangerousDaveLib
 
                 phase += 1.5 * elapsed;
 
-                position.X = ((currentscene - 1) * (-800)) + (startPosition.X * 40) + 540 + (320) * (float)Math.Sin(phase);
-                position.Y = (startPosition.Y * 40) - 0 - 60 * (float)Math.Cos(phase * 5);
+                position.X = ((currentscene - 1) * (-800)) + (startPosition.X * Tile.Width) + 540 + (320) * (float)Math.Sin(phase);
+                position.Y = (startPosition.Y * Tile.Height) - 0 - 60 * (float)Math.Cos(phase * 5);
 
                 FireBullet();
 
@@ -469,8 +469,8 @@ namespace DangerousDaveLib
 
 
                 // Example: phase = 10.7 reads px[10] and py[10], which are scaled by 40 into pixels.
-                position.X = ((currentscene - 1) * (-600) + startPosition.X * 40 + px[(int)phase] * 40);
-                position.Y = startPosition.Y * 40 + py[(int)phase] * 40 - 4;
+                position.X = ((currentscene - 1) * (-600) + startPosition.X * Tile.Width + px[(int)phase] * Tile.Width);
+                position.Y = startPosition.Y * Tile.Height + py[(int)phase] * Tile.Height - 4;
 
                 FireBullet();
 
@@ -489,8 +489,8 @@ namespace DangerousDaveLib
                     even = !even;
                 }
 
-                position.X = ((currentscene - 1) * (-600) + 12 +startPosition.X * 40 + px2[(int)phase] * 40);
-                position.Y = startPosition.Y * 40 + py2[(int)phase] * 40 - 40;
+                position.X = ((currentscene - 1) * (-600) + 12 +startPosition.X * Tile.Width + px2[(int)phase] * Tile.Width);
+                position.Y = startPosition.Y * Tile.Height + py2[(int)phase] * Tile.Height - 40;
                 FireBullet();
             }
 

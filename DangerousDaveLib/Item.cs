@@ -33,7 +33,7 @@ namespace DangerousDaveLib
 
             // Places the box with the same offset as Update, so it is positioned before the first
             // Update. Example: scene 2 with TileOffset 20 shifts X left by 800 pixels.
-            BoundingRectangle = new Rectangle((int)basePosition.X - (this.Level.currentScene - 1) * this.Level.TileOffset * 40, (int)basePosition.Y, 40, 40);
+            BoundingRectangle = new Rectangle((int)basePosition.X - (this.Level.currentScene - 1) * this.Level.TileOffset * Tile.Width, (int)basePosition.Y, Tile.Width, Tile.Height);
             LoadContent();
         }
 
@@ -113,7 +113,7 @@ namespace DangerousDaveLib
         {
             // Recomputed every frame because the level's scene and TileOffset can change while the
             // item stays at its base position.
-            BoundingRectangle.X = (int)basePosition.X - (this.Level.currentScene - 1) * this.Level.TileOffset * 40;
+            BoundingRectangle.X = (int)basePosition.X - (this.Level.currentScene - 1) * this.Level.TileOffset * Tile.Width;
         }
 
         public void OnCollected(Player collectedBy)

@@ -648,7 +648,7 @@ namespace DangerousDaveLib
             // Tiles are fixed 40-pixel squares, so (3, 5) gives (120, 200, 40, 40). The
             // coordinates are used as given, with no scene offset, so callers subtract the offset
             // themselves.
-            return new Rectangle(x * 40, y * 40, 40, 40);
+            return new Rectangle(x * Tile.Width, y * Tile.Height, Tile.Width, Tile.Height);
         }
 
         public int Width { get; set; }
@@ -671,7 +671,7 @@ namespace DangerousDaveLib
                 // A player whose top edge falls three rows below the map is moved to 40 px above
                 // the screen, so a fall wraps to the top. For an 11-row map the threshold is (11 +
                 // 3) * 40 = 560.
-                if (player.BoundingRectangle.Top >= (Height + 3) * 40)
+                if (player.BoundingRectangle.Top >= (Height + 3) * Tile.Height)
                 {
                     player.Position = new Vector2(player.Position.X, -40);
                 }
@@ -898,8 +898,8 @@ namespace DangerousDaveLib
                 // scene offset; the removal takes effect on the next call.
                 if (item.enemytype == EnemyKind.Bullet)
                 {
-                    if (GetCollision((int)item.BoundingRectangle.X / 40, (int)item.BoundingRectangle.Y / 40) == CollisionType.Impassable
-                        || GetCollision((int)item.BoundingRectangle.X / 40, (int)item.BoundingRectangle.Y / 40) == CollisionType.Platform)
+                    if (GetCollision((int)item.BoundingRectangle.X / Tile.Width, (int)item.BoundingRectangle.Y / Tile.Height) == CollisionType.Impassable
+                        || GetCollision((int)item.BoundingRectangle.X / Tile.Width, (int)item.BoundingRectangle.Y / Tile.Height) == CollisionType.Platform)
                     {
                          removeenemies.Add(item);
                     }

@@ -613,8 +613,8 @@ namespace DangerousDaveLib
             // The bullet is tested at the tile holding the top-left corner of its box, using
             // integer division by the 40-pixel tile size. Only impassable and platform tiles stop
             // it.
-            if (this.Level.GetCollision((int)BulletBound.X / 40, (int)BulletBound.Y / 40) == CollisionType.Impassable ||
-                this.Level.GetCollision((int)BulletBound.X / 40, (int)BulletBound.Y / 40) == CollisionType.Platform)
+            if (this.Level.GetCollision((int)BulletBound.X / Tile.Width, (int)BulletBound.Y / Tile.Height) == CollisionType.Impassable ||
+                this.Level.GetCollision((int)BulletBound.X / Tile.Width, (int)BulletBound.Y / Tile.Height) == CollisionType.Platform)
             {
                 StopBullet();
             }
