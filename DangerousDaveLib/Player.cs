@@ -43,8 +43,7 @@ namespace DangerousDaveLib
         /// </summary>
         const float MaxFallSpeed = 250.0f;
         /// <summary>
-        /// Exponent of the jump curve in DoJump. The same 0.1 is also passed to every Animation and
-        /// assigned to jumpTime when a climb ends over a passable tile.
+        /// Exponent of the jump curve in DoJump.
         /// </summary>
         const float JumpControlPower = 0.1f;
         const float MoveStickScale = 1.0f;
@@ -221,16 +220,16 @@ namespace DangerousDaveLib
         {
             // Load animated textures.
             direction = Direction.Right;
-            // Each Animation takes the sprite sheet, the 0.1 JumpControlPower value, a bool that
-            // is false only for the jump animation, and source rectangles. Every two-rectangle
+            // Each Animation takes the sprite sheet, a frame time of 0.1 s, a bool that is false
+            // only for the jump animation, and source rectangles. Every two-rectangle
             // animation has its pair 96 pixels apart vertically; the die animation has a single
             // rectangle.
-            idleAnimation = new Animation(Textures.Sprites,JumpControlPower, true, ((new Rectangle(1526,318,96,96))), (new Rectangle(1526, 414, 96, 96)));
-            runAnimation = new Animation(Textures.Sprites,JumpControlPower, true, ((new Rectangle(1754, 114, 288, 96))), (new Rectangle(1754, 210, 288, 96)));
-            jumpAnimation = new Animation(Textures.Sprites,JumpControlPower, false, ((new Rectangle(1622, 318, 96, 96))), (new Rectangle(1622, 414, 96, 96)));
-            flyingAnimation = new Animation(Textures.Sprites, JumpControlPower, true, ((new Rectangle(1430, 318, 96, 96))), (new Rectangle(1430, 414, 96, 96)));
-            dieAnimation = new Animation(Textures.Sprites,JumpControlPower, true, (new Rectangle(0, 456, 638, 40)));
-            climbAnimation = new Animation(Textures.Sprites, JumpControlPower, true, ((new Rectangle(1718, 318, 96, 96))), (new Rectangle(1718, 414, 96, 96)));
+            idleAnimation = new Animation(Textures.Sprites, 0.1f, true, ((new Rectangle(1526,318,96,96))), (new Rectangle(1526, 414, 96, 96)));
+            runAnimation = new Animation(Textures.Sprites, 0.1f, true, ((new Rectangle(1754, 114, 288, 96))), (new Rectangle(1754, 210, 288, 96)));
+            jumpAnimation = new Animation(Textures.Sprites, 0.1f, false, ((new Rectangle(1622, 318, 96, 96))), (new Rectangle(1622, 414, 96, 96)));
+            flyingAnimation = new Animation(Textures.Sprites, 0.1f, true, ((new Rectangle(1430, 318, 96, 96))), (new Rectangle(1430, 414, 96, 96)));
+            dieAnimation = new Animation(Textures.Sprites, 0.1f, true, (new Rectangle(0, 456, 638, 40)));
+            climbAnimation = new Animation(Textures.Sprites, 0.1f, true, ((new Rectangle(1718, 318, 96, 96))), (new Rectangle(1718, 414, 96, 96)));
 
             // Calculate bounds within texture size.
             int width = 40;
@@ -703,7 +702,7 @@ namespace DangerousDaveLib
                         if (canClimb == true)
                         {
                             wasJumping = false;
-                            jumpTime = JumpControlPower;
+                            jumpTime = 0.1f;
                             isOnGround = true;
                             canClimb =false;
                         }
