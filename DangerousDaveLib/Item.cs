@@ -32,7 +32,7 @@ namespace DangerousDaveLib
             _itemType = itemtype;
 
             // Places the box with the same offset as Update, so it is positioned before the first
-            // Update. Example: scene 2 with TileOffset 20 shifts X left by 800 pixels.
+            // Update. Example: scene 2 with TileOffset 15 shifts X left by 600 pixels.
             BoundingRectangle = new Rectangle((int)basePosition.X - (this.Level.currentScene - 1) * this.Level.TileOffset * Tile.Width, (int)basePosition.Y, Tile.Width, Tile.Height);
             LoadContent();
         }

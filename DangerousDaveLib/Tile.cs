@@ -281,7 +281,7 @@ namespace DangerousDaveLib
             }
 
             // Shifts X back by TileOffset columns for each scene after the first. In scene 2 with
-            // TileOffset 20, column 25 draws at (25 - 20) × 40 = 200. Y is never changed here.
+            // TileOffset 15, column 25 draws at (25 - 15) × 40 = 400. Y is never changed here.
             _boundingRectangle.X = (int)((position.X - (this.Level.currentScene - 1) * this.Level.TileOffset) * Width);
         }
         #endregion

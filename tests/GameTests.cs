@@ -1,6 +1,6 @@
 /*
- * One test a job of the game, then the rules that the jobs rest on. Each runs the game from its
- * start, through GameSession and Level as the program joins them.
+ * One test for each thing a player does in the game, then the rules that those rest on. Each runs
+ * the game from its start, through GameSession and Level as the program joins them.
  */
 using System;
 using System.IO;
@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class Jobs
+    public class Gameplay
     {
         [Fact]
         public void StartShowsTheTitleWithMusicAndEnterOpensTheMainMenu()
